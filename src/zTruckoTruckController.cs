@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class zTruckoTruckController : MonoBehaviour {
+    Audio audioScript;
+    void Start() {
+		// Needs an active "Main Camera" with MusicContro, or StartMusic throws.
+		MusicContro temp = GameObject.Find("Main Camera").GetComponent<MusicContro>();
+		audioScript = new Audio();
+		temp.StartMusic();
+		audioScript.ChangeAudio((int)(Audio.Name.Truck), true);
+		audioScript.ChangeAudio((int)(Audio.Name.AirPump), true);
+    }
+} 
