@@ -72,6 +72,7 @@ public class NetworkGalvalixLogin : MonoBehaviour
 		
 		if(!nkagn.isConnected)
 		{
+			nkagn.isLoading = false;
 			yield break;
 		}
 
@@ -120,6 +121,7 @@ public class NetworkGalvalixLogin : MonoBehaviour
         {
 			nkagn.isConnected = false;
 		}
+		nkagn.isLoading = false;
 	}
 
     public IEnumerator DownloadPlayerPrefs()

@@ -150,7 +150,7 @@ public class SocialBehave : MonoBehaviour {
 
 	#region Extended Management
 	public void FacebookShare(string msg, Texture2D texture = null) {
-		SPShareUtility.FacebookShare("This is my text to share", texture);
+		SPShareUtility.FacebookShare(msg, texture);
 	}
 	#endregion
 

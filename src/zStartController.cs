@@ -750,10 +750,9 @@ public class zStartController : MonoBehaviour {
 					Debug.Log("Acquistato " + result.product.id);
 					if(i==3 || i==4) {
 						// Purchase indices 3 and 4 map to "num_vecchie" and "num_lavori" through
-						// prefsArray[i-3]; the amount added is i+(i%3), so index 3 adds 3 and
-						// index 4 adds 5.
+						// prefsArray[i-3]; both are packs of 3.
 						int numCollectable=systemaScript.ppScript.GetInt(prefsArray[i-3],false);
-						systemaScript.ppScript.SetInt(prefsArray[i-3],numCollectable+(i+((i%3))),true,false);
+						systemaScript.ppScript.SetInt(prefsArray[i-3],numCollectable+3,true,false);
 					}
 					else if(i<3) {
 						numLives=systemaScript.ppScript.GetInt("lifecount_0",false);
