@@ -7,12 +7,11 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 public class SystemTests : GameTest {
-	// A new engine run on the prefs file of the run before.
+	// A new engine run that starts from the prefs file of the run before.
 	void Restart(string path) {
 		EngineHost.Reset();
 		Scenes.Setup(server.Url);
-		PreviewLabs.PlayerPrefs.HasKey("");
-		EngineHost.PersistentDataPath = path;
+		File.Copy(Path.Combine(path, "PlayerPrefs.txt"), Path.Combine(EngineHost.PersistentDataPath, "PlayerPrefs.txt"));
 	}
 
 	static bool Run(MonoBehaviour by, IEnumerator routine, SystemaScript sys) {
