@@ -19,7 +19,7 @@ public static class Scenes {
 
 	// A clickable NGUI button: a collider, and a label child when a label name is given.
 	public static GameObject Button(string name, GameObject parent, string label = null) {
-		GameObject go = Make(name, parent, typeof(BoxCollider), typeof(UIButton));
+		GameObject go = Make(name, parent, typeof(BoxCollider));
 		if (label != null) Label(label, go);
 		return go;
 	}

@@ -8,8 +8,7 @@ public enum GADTypeAds { banner_start, banner_game }
 
 public class UniWebView : MonoBehaviour {
 	public bool visible;
-	public int shows;
-	public void Show() { visible = true; shows++; }
+	public void Show() { visible = true; }
 	public void Hide() { visible = false; }
 }
 
@@ -19,29 +18,25 @@ public class UnityAds : MonoBehaviour {
 
 public class UnityAdsTest : MonoBehaviour {
 	public string adsAndroid, adsIos;
-	// How long a video plays (scaled time); then the caller gets VideoAdsCallBack(adsAndroid).
-	public float videoSeconds = 1f;
-	public List<GameObject> shownTo = new List<GameObject>();
 
 	public void ShowAds(GameObject caller) {
-		shownTo.Add(caller);
 		StartCoroutine(Play(caller));
 	}
 
+	// A video plays 1 s (scaled time); then the caller gets VideoAdsCallBack(adsAndroid).
 	IEnumerator Play(GameObject caller) {
-		yield return new WaitForSeconds(videoSeconds);
+		yield return new WaitForSeconds(1f);
 		if (caller != null) caller.SendMessage("VideoAdsCallBack", adsAndroid);
 	}
 }
 
 public class BannerBehave : MonoBehaviour {
-	public bool bannerVisible;
 	// e.g. "ShowBanner:LowerCenter:BANNER", "HideBanner", "HideBanner:banner_start", "ShowInterstitial"
 	public List<string> calls = new List<string>();
 
-	public void ShowBanner(TextAnchor anchor, GADBannerSize size) { bannerVisible = true; calls.Add("ShowBanner:" + anchor + ":" + size); }
-	public void HideBanner() { bannerVisible = false; calls.Add("HideBanner"); }
-	public void HideBanner(GADTypeAds type) { bannerVisible = false; calls.Add("HideBanner:" + type); }
+	public void ShowBanner(TextAnchor anchor, GADBannerSize size) { calls.Add("ShowBanner:" + anchor + ":" + size); }
+	public void HideBanner() { calls.Add("HideBanner"); }
+	public void HideBanner(GADTypeAds type) { calls.Add("HideBanner:" + type); }
 	public void ShowInterstitial() { calls.Add("ShowInterstitial"); }
 }
 

@@ -29,9 +29,8 @@ public class UM_PurchaseResult {
 public class UM_BillingExample : MonoBehaviour {
 	// Host: the store's product list, as the store's console holds it.
 	public static List<UM_InAppProduct> StoreProducts = new List<UM_InAppProduct>();
-	// Records: the ids asked for, and how many restores were asked.
+	// Record: the ids asked for.
 	public List<string> purchaseRequests = new List<string>();
-	public int restoreRequests;
 	List<UM_InAppProduct> products = new List<UM_InAppProduct>();
 
 	public void StartIAP(GameObject systemObject) {
@@ -50,5 +49,5 @@ public class UM_BillingExample : MonoBehaviour {
 	}
 
 	// Nothing was ever bought, so nothing is restored.
-	public void IosRestorePurchases() { restoreRequests++; }
+	public void IosRestorePurchases() { }
 }

@@ -17,7 +17,7 @@ public class FB_APIResult {
 	public FB_APIResult(bool ok, string responce) { IsSucceeded = ok; this.responce = responce; }
 }
 
-public enum FacebookProfileImageSize { square, small, normal, large }
+public enum FacebookProfileImageSize { square, small }
 
 public class FacebookUserInfo {
 	public string id, name, username, email;

@@ -11,7 +11,7 @@ using Newtonsoft.Json;
 
 public class GameServer {
 	public class Account {
-		public string Id, Email, Password, Username, Avatar;
+		public string Id, Password, Username, Avatar;
 		public Dictionary<string, string> Prefs = new Dictionary<string, string>();
 		public Dictionary<string, string> Achievements = new Dictionary<string, string>();
 		// Every field posted by web/newsync, last value kept.
@@ -37,7 +37,7 @@ public class GameServer {
 
 	public Account AddAccount(string email, string password, string username) {
 		lock (Accounts) {
-			Account a = new Account { Id = (Accounts.Count + 1).ToString(), Email = email, Password = password, Username = username, Avatar = "0" };
+			Account a = new Account { Id = (Accounts.Count + 1).ToString(), Password = password, Username = username, Avatar = "0" };
 			Accounts[email] = a;
 			return a;
 		}

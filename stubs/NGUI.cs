@@ -9,9 +9,9 @@ public class UIToggle : MonoBehaviour { public bool value; }
 public class UIButton : MonoBehaviour {
 	public Color defaultColor = Color.white, hover = Color.white, pressed = Color.white;
 	Color startColor;
-	bool started;
+	bool woke;
 	void Awake() { Init(); }
-	void Init() { if (!started) { started = true; startColor = defaultColor; } }
+	void Init() { if (!woke) { woke = true; startColor = defaultColor; } }
 	// Back to the colour the button had when it woke.
 	public void ResetDefaultColor() { Init(); defaultColor = startColor; }
 }

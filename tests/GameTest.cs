@@ -46,6 +46,6 @@ public abstract class GameTest : IDisposable {
 	protected static string Label(string name) { return GameObject.Find(name).GetComponent<UILabel>().text; }
 
 	protected static void NoErrors() {
-		Assert.Empty(EngineHost.Log.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")));
+		Assert.DoesNotContain(EngineHost.Log, l => l.StartsWith("Error") || l.StartsWith("Exception"));
 	}
 }

@@ -31,6 +31,8 @@ public class ServicesTests : GameTest {
 		Assert.Equal("ann@fb.test", sys.ppScript.GetString("player_email"));
 		Assert.Equal("True", Said(() => sys.FacebookShare(go, "Play it", "n", "c", "d", "p")));
 		Assert.Equal("Play it", Facebook.posts.Single()[1]);
+		sys.social.FacebookShare("My score");
+		Assert.Equal("My score", Facebook.shares.Single().Key);
 		Assert.Equal("app_request_complete", Said(() => sys.FacebookInvite(go, "Join")));
 		Assert.EndsWith("|bob", Said(() => sys.FacebookFriendsList(go, 20)));
 		Assert.Equal("successo: True:true", Said(() => sys.FacebookSubmitPlayerScore(go, 42)));

@@ -26,14 +26,12 @@ namespace UnityEngine {
 			}
 			set { mats = value; own = true; }
 		}
-		public Material material { get => materials.Length > 0 ? materials[0] : null; set => materials = new[] { value }; }
 	}
 
 	public class Material : Object {
 		public Color color = Color.white;
-		public Shader shader;
-		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source) { color = source.color; shader = source.shader; name = source.name; }
+		public Material(Shader shader) { }
+		public Material(Material source) { color = source.color; name = source.name; }
 	}
 
 	public class Shader : Object {
@@ -62,5 +60,5 @@ namespace UnityEngine {
 	}
 
 	public class Collider : Component { public bool enabled = true; }
-	public class BoxCollider : Collider { public Vector3 center, size = Vector3.one; }
+	public class BoxCollider : Collider { public Vector3 size = Vector3.one; }
 }

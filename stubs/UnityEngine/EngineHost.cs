@@ -1,22 +1,20 @@
 // Stand-in for the Unity engine (UnityEngine): EngineHost, the host's side of the engine (objects, lifecycle, frames, levels, input, GUI record, log).
 // Host calls (example and tests):
 //   Reset()                          forget every object, level, resource, log line, input, GUI state and time; new temp PersistentDataPath
-//   PersistentDataPath {get; set;}   Application.persistentDataPath;  Language: Application.systemLanguage (English)
-//   SetScreen(width, height)         Screen size (1920x1080)
+//   PersistentDataPath {get; set;}   Application.persistentDataPath
 //   RegisterLevel(name, build)       Application.LoadLevel(name) builds it with build() inside Build()
 //   RegisterResource(path, obj)      Resources.Load(path) gives obj (give it a prefab)
 //   Build(build)                     scene-load semantics: Awake/OnEnable of what build() creates wait until it returns, then run in creation order
 //   MakePrefab(name, fill)           new root GameObject(name), then fill(root); every object made meanwhile is a prefab: outside the scene
 //                                    (no calls, not found by Find/FindObjectsOfType/Raycast), copied by Object.Instantiate. Returns root.
-//   MarkPrefab(go)                   makes go's tree a prefab; call it inside a Build, before that Build's deferred Awake
 //   LoadLevel(name)                  performs a level load now (what a pending Application.LoadLevel does at the end of a frame)
-//   Frame(dt = 1/60f), Frames(n, dt = 1/60f), RunUntil(cond, maxFrames) (true once cond holds, checked before each frame)
+//   Frame(dt = 1/60f), Frames(n), RunUntil(cond, maxFrames) (true once cond holds, checked before each frame)
 //   MousePosition, MouseHeld, MouseUp (cleared after each Frame), Touches: the input that the frames read
 //   Drawn: what the last OnGUI pass drew: "Label:<text>", "Button:<text>", "Window:<title>", "Texture:<texture name>"
 //   ClickGui(text): in the next Frame's OnGUI pass the first GUI/GUILayout.Button with that text returns true once
 //                   (not while GUI.enabled is false); the click is dropped after that pass
 //   Log: every Debug line ("Warning: ", "Error: ", "Exception: Type: message" prefixes); exceptions thrown by engine
-//        callbacks are caught and logged so. Echo = true also prints them (exceptions with their stack).
+//        callbacks are caught and logged so.
 //   OpenedUrls: Application.OpenURL record
 // A frame: time advances (deltaTime = dt * timeScale); Start of enabled behaviours not yet started; Update; coroutines
 // resume (null: next frame, WaitForSeconds: scaled time, Coroutine: when it ends, WWW: when done); OnGUI; Destroy()ed
@@ -32,9 +30,8 @@ using System.Reflection;
 namespace UnityEngine {
 	public static class EngineHost {
 		public static string PersistentDataPath { get; set; }
-		public static SystemLanguage Language;
 		public static Vector3 MousePosition;
-		public static bool MouseHeld, MouseUp, Echo;
+		public static bool MouseHeld, MouseUp;
 		public static readonly List<Touch> Touches = new List<Touch>();
 		public static readonly List<string> Drawn = new List<string>(), Log = new List<string>(), OpenedUrls = new List<string>();
 
@@ -66,8 +63,6 @@ namespace UnityEngine {
 			clock.Restart();
 			Time.deltaTime = 0;
 			Time.timeScale = 1;
-			SetScreen(1920, 1080);
-			Language = SystemLanguage.English;
 			Application.loadedLevelName = "";
 			Random.rng = new System.Random();
 			GUI.skin = null;
@@ -77,7 +72,6 @@ namespace UnityEngine {
 			Directory.CreateDirectory(PersistentDataPath);
 		}
 
-		public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
 		public static void RegisterResource(string path, Object obj) => resources[path] = obj;
 		public static void RegisterLevel(string name, Action build) {
 			int i = levels.FindIndex(l => l.name == name);
@@ -102,7 +96,6 @@ namespace UnityEngine {
 			try { var go = new GameObject(name); fill?.Invoke(go); return go; }
 			finally { prefabDepth--; }
 		}
-		public static void MarkPrefab(GameObject go) => go.prefab = true;
 
 		public static void ClickGui(string text) => click = text;
 		internal static bool Button(string text) {
@@ -112,16 +105,13 @@ namespace UnityEngine {
 			return true;
 		}
 
-		internal static void Write(string line, Exception e = null) {
-			Log.Add(line);
-			if (Echo) Console.WriteLine(e == null ? line : line + "\n" + e);
-		}
+		internal static void Write(string line) => Log.Add(line);
 		static void Fail(Exception e) {
 			if (e is TargetInvocationException t && t.InnerException != null) e = t.InnerException;
 			Debug.LogException(e);
 		}
 
-		public static void Frames(int n, float dt = 1f / 60f) { for (int i = 0; i < n; i++) Frame(dt); }
+		public static void Frames(int n) { for (int i = 0; i < n; i++) Frame(); }
 		public static bool RunUntil(Func<bool> cond, int maxFrames) {
 			for (int i = 0; i < maxFrames; i++) { if (cond()) return true; Frame(); }
 			return cond();
@@ -234,10 +224,10 @@ namespace UnityEngine {
 			} catch (Exception e) { Fail(e); }
 			return true;
 		}
-		internal static void Send(GameObject go, string name, object arg, bool withArg, bool require) {
+		internal static void Send(GameObject go, string name, object arg) {
 			bool any = false;
-			if (Live(go)) foreach (var c in go.comps.ToArray()) if (c is MonoBehaviour b && !b.destroyed) any |= Call(b, name, arg, withArg);
-			if (!any && require) Debug.LogError("SendMessage " + name + " has no receiver!");
+			if (Live(go)) foreach (var c in go.comps.ToArray()) if (c is MonoBehaviour b && !b.destroyed) any |= Call(b, name, arg, true);
+			if (!any) Debug.LogError("SendMessage " + name + " has no receiver!");
 		}
 
 		// --- coroutines ---
@@ -337,8 +327,7 @@ namespace UnityEngine {
 
 		// --- Instantiate and Unity's serialization ---
 		internal static Object Instantiate(Object original) {
-			var src = original as GameObject ?? (original as Component)?.gameObject;
-			if ((object)src == null) { var o = (Object)original.Copy(); o.name += "(Clone)"; return o; }
+			var src = (GameObject)original;
 			var map = new Dictionary<Object, Object>();
 			var originals = new List<Component>();
 			Build(() => {

@@ -9,9 +9,9 @@ namespace UnityEngine {
 		public static Color color = Color.white;
 		public static bool enabled = true;
 		public static void Label(Rect position, string text, GUIStyle style = null) => EngineHost.Drawn.Add("Label:" + text);
-		public static void Label(Rect position, GUIContent content, GUIStyle style = null) => Label(position, content?.text, style);
+		public static void Label(Rect position, GUIContent content, GUIStyle style) => Label(position, content?.text, style);
 		public static bool Button(Rect position, string text, GUIStyle style = null) => EngineHost.Button(text);
-		public static bool Button(Rect position, GUIContent content, GUIStyle style = null) => EngineHost.Button(content?.text);
+		public static bool Button(Rect position, GUIContent content, GUIStyle style) => EngineHost.Button(content?.text);
 		public static void DrawTexture(Rect position, Texture image) {
 			if (image == null) Debug.LogError("null texture passed to GUI.DrawTexture");
 			else EngineHost.Drawn.Add("Texture:" + image.name);
@@ -23,7 +23,6 @@ namespace UnityEngine {
 			func(id);
 			return clientRect;
 		}
-		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) => Window(id, clientRect, func, new GUIContent(text), null);
 	}
 
 	public static class GUILayout {
@@ -43,7 +42,6 @@ namespace UnityEngine {
 		public static readonly GUIContent none = new GUIContent("");
 	}
 
-	[Serializable]
 	public class GUIStyle { public Font font; }
 
 	public class GUISkin : Object {
@@ -51,5 +49,5 @@ namespace UnityEngine {
 		public GUIStyle[] customStyles = new GUIStyle[0];
 	}
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { UpperCenter, LowerCenter }
 }

@@ -13,8 +13,6 @@ namespace UnityEngine {
 		public static implicit operator bool(Object o) => !Dead(o);
 		public override bool Equals(object o) => ReferenceEquals(this, o) || (o == null && destroyed);
 		public override int GetHashCode() => base.GetHashCode();
-		public override string ToString() => name + " (" + GetType().FullName + ")";
-		internal object Copy() => MemberwiseClone();
 
 		// Takes effect at the end of the frame.
 		public static void Destroy(Object obj) => EngineHost.MarkDestroy(obj);
@@ -31,7 +29,6 @@ namespace UnityEngine {
 		internal bool keep, prefab, self = true;
 		public int layer;
 		public Transform transform { get; }
-		public GameObject() : this("New Game Object") {}
 		public GameObject(string name) {
 			this.name = name;
 			prefab = EngineHost.prefabDepth > 0;
@@ -78,9 +75,7 @@ namespace UnityEngine {
 			foreach (var c in comps) if (c is T r) l.Add(r);
 			foreach (var ch in transform.children) ch.go.Collect(l, inc, false);
 		}
-		public void SendMessage(string methodName) => EngineHost.Send(this, methodName, null, false, true);
-		public void SendMessage(string methodName, object value) => EngineHost.Send(this, methodName, value, true, true);
-		public void SendMessage(string methodName, object value, SendMessageOptions options) => EngineHost.Send(this, methodName, value, true, options == SendMessageOptions.RequireReceiver);
+		public void SendMessage(string methodName, object value) => EngineHost.Send(this, methodName, value);
 		public Renderer renderer => GetComponent<Renderer>();
 		public Camera camera => GetComponent<Camera>();
 		public Collider collider => GetComponent<Collider>();
@@ -96,16 +91,12 @@ namespace UnityEngine {
 		public T GetComponent<T>() where T : Component => go.GetComponent<T>();
 		public T GetComponentInChildren<T>() where T : Component => go.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component => go.GetComponentsInChildren<T>(includeInactive);
-		public void SendMessage(string methodName) => go.SendMessage(methodName);
-		public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
-		public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
 		public Renderer renderer => go.renderer;
-		public Camera camera => go.camera;
 		public Collider collider => go.collider;
 	}
 
 	// No rotation or scale: world position = parent's world position + localPosition; eulerAngles is kept as set.
-	public class Transform : Component, IEnumerable {
+	public class Transform : Component {
 		internal Transform up;
 		internal readonly List<Transform> children = new List<Transform>();
 		public Vector3 localPosition, eulerAngles;
@@ -125,7 +116,6 @@ namespace UnityEngine {
 				EngineHost.Changed(go);
 			}
 		}
-		public Transform root => (object)up == null ? this : up.root;
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
 		// Relative path of children's names; inactive children too.
@@ -134,7 +124,6 @@ namespace UnityEngine {
 			foreach (var n in name.Split('/')) if ((t = t.children.Find(c => c.name == n)) == null) return null;
 			return t;
 		}
-		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 	}
 
 	public class Behaviour : Component {
@@ -152,11 +141,9 @@ namespace UnityEngine {
 	public class MonoBehaviour : Behaviour {
 		internal bool awoken, started, on, queued;
 		public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCo(this, routine);
-		public Coroutine StartCoroutine(string methodName, object value = null) => EngineHost.StartCo(this, methodName, value);
-		public void StopAllCoroutines() => EngineHost.StopCo(this);
+		public Coroutine StartCoroutine(string methodName, object value) => EngineHost.StartCo(this, methodName, value);
 	}
 
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute {}
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute {}
 }

@@ -6,25 +6,18 @@ namespace UnityEngine {
 	public struct Vector2 {
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
-		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
-		public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-		public override string ToString() => FormattableString.Invariant($"({x:F1}, {y:F1})");
 	}
 
 	public struct Vector3 {
 		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3(float x, float y) : this(x, y, 0) {}
 		public static Vector3 zero => new Vector3(0, 0, 0);
 		public static Vector3 one => new Vector3(1, 1, 1);
 		public float this[int i] => i == 0 ? x : i == 1 ? y : z;
 		public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
-		public Vector3 normalized { get { var m = magnitude; return m > 1e-5f ? this / m : zero; } }
 		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-		public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
 		public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-		public static Vector3 operator *(float d, Vector3 a) => a * d;
 		public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
 		// Approximate, as Unity's.
 		public static bool operator ==(Vector3 a, Vector3 b) { var d = a - b; return d.x * d.x + d.y * d.y + d.z * d.z < 9.99999944E-11f; }
@@ -37,39 +30,28 @@ namespace UnityEngine {
 			var m = d.magnitude;
 			return m <= maxDistanceDelta || m == 0 ? target : current + d / m * maxDistanceDelta;
 		}
-		public override string ToString() => FormattableString.Invariant($"({x:F1}, {y:F1}, {z:F1})");
 	}
 
 	public struct Color {
 		public float r, g, b, a;
 		public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		public static Color white => new Color(1, 1, 1);
-		public static Color black => new Color(0, 0, 0);
 		public static Color red => new Color(1, 0, 0);
 		public static Color yellow => new Color(1, 0.92f, 0.016f);
 		public static Color green => new Color(0, 1, 0);
 		public static Color blue => new Color(0, 0, 1);
-		public static Color grey => new Color(0.5f, 0.5f, 0.5f);
 		public static Color Lerp(Color a, Color b, float t) {
-			t = Mathf.Clamp01(t);
+			t = t < 0 ? 0 : t > 1 ? 1 : t;
 			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
 		}
-		public override string ToString() => FormattableString.Invariant($"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})");
 	}
 
 	public struct Rect {
-		public float x, y, width, height;
-		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+		public Rect(float x, float y, float width, float height) { }
 	}
 
 	public static class Mathf {
 		public const float Infinity = float.PositiveInfinity;
-		public static float Abs(float f) => Math.Abs(f);
-		public static float Min(float a, float b) => Math.Min(a, b);
-		public static float Max(float a, float b) => Math.Max(a, b);
-		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-		public static float Clamp01(float v) => Clamp(v, 0, 1);
-		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 	}
 
 	public static class Random {
@@ -85,16 +67,15 @@ namespace UnityEngine {
 		// Unscaled: the frames' dt plus the real seconds passed, so a measure within one call is real time.
 		public static float realtimeSinceStartup => (float)(EngineHost.realFrames + EngineHost.clock.Elapsed.TotalSeconds);
 		public static float timeScale { get; set; } = 1;
-		public static int frameCount => EngineHost.frame;
 	}
 
 	public static class Screen {
-		public static int width { get; internal set; } = 1920;
-		public static int height { get; internal set; } = 1080;
+		public static int width { get; } = 1920;
+		public static int height { get; } = 1080;
 	}
 
 	public struct Touch { public Vector2 position; public TouchPhase phase; }
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Ended }
 
 	// What the host set in EngineHost (mouse button 0 only).
 	public static class Input {
@@ -105,12 +86,12 @@ namespace UnityEngine {
 		public static Touch GetTouch(int index) => EngineHost.Touches[index];
 	}
 
-	public enum SystemLanguage { Chinese, Dutch, English, French, German, Italian, Japanese, Korean, Portuguese, Russian, Spanish, Unknown }
+	public enum SystemLanguage { English, Italian }
 
 	public static class Application {
 		public static string loadedLevelName { get; internal set; } = "";
 		public static string persistentDataPath => EngineHost.PersistentDataPath;
-		public static SystemLanguage systemLanguage => EngineHost.Language;
+		public static SystemLanguage systemLanguage => SystemLanguage.English;
 		// Performed at the end of the frame.
 		public static void LoadLevel(string name) => EngineHost.pendingLevel = name;
 		public static void OpenURL(string url) => EngineHost.OpenedUrls.Add(url);
@@ -124,13 +105,13 @@ namespace UnityEngine {
 		public static void Log(object message) => EngineHost.Write(Text(message));
 		public static void LogWarning(object message) => EngineHost.Write("Warning: " + Text(message));
 		public static void LogError(object message) => EngineHost.Write("Error: " + Text(message));
-		public static void LogException(Exception exception) => EngineHost.Write("Exception: " + exception.GetType().Name + ": " + exception.Message, exception);
+		public static void LogException(Exception exception) => EngineHost.Write("Exception: " + exception.GetType().Name + ": " + exception.Message);
 		static string Text(object m) => m == null ? "Null" : m.ToString();
 	}
 
 	public struct Ray {
 		public Vector3 origin, direction;
-		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
 	}
 
 	public struct RaycastHit {
@@ -141,15 +122,15 @@ namespace UnityEngine {
 	}
 
 	public static class Physics {
-		// The nearest enabled BoxCollider of an active object whose layer is in layerMask; box = world position + center, size.
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = -1) {
+		// The nearest enabled BoxCollider of an active object whose layer is in layerMask; box = world position, size.
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) {
 			hitInfo = default(RaycastHit);
 			bool found = false;
 			foreach (var go in EngineHost.all) {
 				if (((1 << go.layer) & layerMask) == 0 || !EngineHost.Live(go)) continue;
 				foreach (var c in go.comps) {
 					if (!(c is BoxCollider b) || !b.enabled) continue;
-					var min = go.transform.position + b.center - b.size * 0.5f;
+					var min = go.transform.position - b.size * 0.5f;
 					var max = min + b.size;
 					float near = 0, far = distance;
 					for (int i = 0; i < 3 && near <= far; i++) {
@@ -168,13 +149,12 @@ namespace UnityEngine {
 		}
 	}
 
-	public class YieldInstruction {}
 	// Scaled time.
-	public sealed class WaitForSeconds : YieldInstruction {
+	public sealed class WaitForSeconds {
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-	public sealed class Coroutine : YieldInstruction {
+	public sealed class Coroutine {
 		internal IEnumerator routine;
 		internal MonoBehaviour owner;
 		internal bool done;
