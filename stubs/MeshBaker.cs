@@ -33,7 +33,6 @@ namespace DigitalOpus.MB.Core {
 		public void ClearMesh() { objectsInCombinedMesh.Clear(); }
 
 		public bool AddDeleteGameObjects(GameObject[] add, GameObject[] delete, bool disableSourceRenderers, bool fixUVs) {
-			if (delete != null) foreach (GameObject go in delete) objectsInCombinedMesh.Remove(go);
 			if (add != null)
 				foreach (GameObject go in add) {
 					if (go == null || objectsInCombinedMesh.Contains(go)) continue;
