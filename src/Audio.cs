@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// On/off value of each audio channel, kept in the prefs as "audio_" + lower-case channel name;
-/// a channel is applied by muting or unmuting the MasterAudio group of the same name.
+/// a channel is applied by muting or unmuting the MasterAudio group of the same name, the music channel
+/// by muting or unmuting MusicContro's leads.
 /// </summary>
 public class Audio {
 	public enum Name { Music, Gameplay, Truck, AirPump }
@@ -25,11 +26,13 @@ public class Audio {
 	public void ChangeAudio(int type, bool init) {
 		if(!init)
 			values[type] = !values[type];
-		string group = ((Name)type).ToString();
-		if(values[type])
-			MasterAudio.UnmuteGroup(group);
-		else
-			MasterAudio.MuteGroup(group);
+		string[] groups = type == AudioType.MUSIC ? MusicContro.Leads : new string[] { ((Name)type).ToString() };
+		foreach(string group in groups) {
+			if(values[type])
+				MasterAudio.UnmuteGroup(group);
+			else
+				MasterAudio.MuteGroup(group);
+		}
 	}
 
 	public bool GetAudioValue(int type) {

@@ -175,17 +175,26 @@ public class StartMenuTests : GameTest {
 		Click("SettingsButton");
 		Click("MusicButton");
 		Click("SoundButton");
-		Assert.Equal(new[] { "Gameplay", "Music" }, MasterAudio.Muted.OrderBy(m => m));
+		string[] leads = { "Lead0", "Lead1", "Lead2", "Lead3" };
+		Assert.Equal(leads, MasterAudio.Played);
+		Assert.Equal(new[] { "Gameplay" }.Concat(leads), MasterAudio.Muted.OrderBy(m => m));
 		Assert.True(!Icon(s, "MusicButton", "On") && Icon(s, "MusicButton", "Off") && !Icon(s, "SoundButton", "On") && Icon(s, "SoundButton", "Off"));
 		Click("SoundButton");
-		Assert.Equal(new[] { "Music" }, MasterAudio.Muted);
+		Assert.Equal(leads, MasterAudio.Muted.OrderBy(m => m));
 		Assert.True(Icon(s, "SoundButton", "On") && !Icon(s, "SoundButton", "Off"));
+		Click("MusicButton");
+		Assert.Empty(MasterAudio.Muted);
+		Assert.True(Icon(s, "MusicButton", "On") && !Icon(s, "MusicButton", "Off"));
+		Click("MusicButton");
 		Assert.True(PP.GetBool("audio_music"));
 		Click("StartMenuButton");
 		Click("TruckoTruck");
 		Assert.True(Loads("001"));
 		Assert.False(PP.GetBool("audio_music"));
 		Assert.True(PP.GetBool("audio_gameplay"));
+		MasterAudio.Muted.Clear();
+		StartMenu();
+		Assert.Equal(leads, MasterAudio.Muted.OrderBy(m => m));
 		NoErrors();
 	}
 
