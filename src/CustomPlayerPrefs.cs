@@ -4,7 +4,7 @@ using System.Collections;
 /// <summary>
 /// The game's own settings and the defaults of its checked prefs. SystemaScript copies the
 /// settings and hands the tables to SystemPlayerPrefs, whose Blanker and CheckUpdatePlayerPref
-/// seed them. Per-mode keys end with "_<mode>"; the start menu plays mode 0.
+/// seed them. Per-mode keys end with "_<mode>", one for each GameModeType; the start menu plays mode 0.
 /// </summary>
 public class CustomPlayerPrefs : MonoBehaviour {
 	// Placeholders, not real ids.
@@ -20,7 +20,8 @@ public class CustomPlayerPrefs : MonoBehaviour {
 
 	public Hashtable prefStrings() {
 		Hashtable ppStrings = new Hashtable();
-		ppStrings.Add("state_level_0", string.Empty);
+		foreach(int mode in System.Enum.GetValues(typeof(GameModeType)))
+			ppStrings.Add("state_level_" + mode, string.Empty);
 		// Level order of the fast mode, '/'-separated.
 		ppStrings.Add("random_levels", "3/1/4/2/5");
 		return ppStrings;
@@ -41,12 +42,14 @@ public class CustomPlayerPrefs : MonoBehaviour {
 	public Hashtable prefInts() {
 		Hashtable ppInts = new Hashtable();
 		ppInts.Add("game_mode", 0);
-		ppInts.Add("lifecount_0", 3);
-		ppInts.Add("current_level_0", 1);
-		ppInts.Add("difficulty_0", 1);
-		ppInts.Add("final_score_0", 0);
-		ppInts.Add("total_stars_0", 0);
-		ppInts.Add("num_road_objects_used_0", 0);
+		foreach(int mode in System.Enum.GetValues(typeof(GameModeType))) {
+			ppInts.Add("lifecount_" + mode, 3);
+			ppInts.Add("current_level_" + mode, 1);
+			ppInts.Add("difficulty_" + mode, 1);
+			ppInts.Add("final_score_" + mode, 0);
+			ppInts.Add("total_stars_" + mode, 0);
+			ppInts.Add("num_road_objects_used_" + mode, 0);
+		}
 		ppInts.Add("num_vecchie", 0);
 		ppInts.Add("num_lavori", 0);
 		return ppInts;
@@ -54,7 +57,8 @@ public class CustomPlayerPrefs : MonoBehaviour {
 
 	public Hashtable prefFloats() {
 		Hashtable ppFloats = new Hashtable();
-		ppFloats.Add("total_time_played_0", 0f);
+		foreach(int mode in System.Enum.GetValues(typeof(GameModeType)))
+			ppFloats.Add("total_time_played_" + mode, 0f);
 		return ppFloats;
 	}
 

@@ -89,8 +89,8 @@ public class SystemTests : GameTest {
 		Assert.Equal(6, single.GetNextLevel(5));
 		sys.ppScript.SetInt("game_mode", 1);
 		GameLayer super = new GameLayer(sys);
-		super.LayerSetInt("lifecount", 2, false, true, true);
-		Assert.Equal(2, sys.ppScript.GetInt("lifecount_1"));
+		super.LayerSetInt("lifecount", 2, false);
+		Assert.Equal(2, super.LayerGetInt("lifecount", false));
 		Assert.Equal(4, sys.ppScript.GetInt("lifecount_0"));
 		Assert.Equal(6, super.GetNextLevel(5));
 		Assert.Equal(1, super.AddLife());
@@ -98,6 +98,13 @@ public class SystemTests : GameTest {
 		GameLayer fast = new GameLayer(sys);
 		Assert.Equal("3/1/4/2/5", fast.LayerGetString("random_levels", true));
 		Assert.Equal(4, fast.GetNextLevel(1));
+		Assert.Equal(3, fast.LayerGetInt("lifecount", false));
+		fast.LayerSetString("state_level", "2", false);
+		fast.LayerSetFloat("total_time_played", 1.5f, false);
+		Assert.Equal("2", fast.LayerGetString("state_level", false));
+		Assert.Equal(1.5f, fast.LayerGetFloat("total_time_played", false));
+		Assert.Equal("", super.LayerGetString("state_level", false));
+		Assert.Equal(0f, sys.ppScript.GetFloat("total_time_played_0"));
 		Assert.Equal(1, fast.AddLife());
 		NoErrors();
 	}
