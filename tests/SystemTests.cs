@@ -230,6 +230,15 @@ public class SystemTests : GameTest {
 		Assert.Equal("it", sys.ppScript.GetString("language", true));
 		Restart(EngineHost.PersistentDataPath);
 		Assert.Equal("it", BootSystem().langScript.lang);
+		EngineHost.Reset();
+		Scenes.Setup(server.Url);
+		EngineHost.SystemLanguage = SystemLanguage.Italian;
+		StartMenu();
+		Assert.Equal("Gioca", Label("PlayLabel"));
+		GameObject.Find("zSystem").GetComponent<SystemaScript>().ChangeLanguage("en");
+		Restart(EngineHost.PersistentDataPath);
+		EngineHost.SystemLanguage = SystemLanguage.Italian;
+		Assert.Equal("en", BootSystem().langScript.lang);
 		NoErrors();
 	}
 

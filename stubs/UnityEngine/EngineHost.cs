@@ -2,6 +2,7 @@
 // Host calls (example and tests):
 //   Reset()                          forget every object, level, resource, log line, input, GUI state and time; new temp PersistentDataPath
 //   PersistentDataPath {get; set;}   Application.persistentDataPath
+//   SystemLanguage                   Application.systemLanguage (English unless set)
 //   RegisterLevel(name, build)       Application.LoadLevel(name) builds it with build() inside Build()
 //   RegisterResource(path, obj)      Resources.Load(path) gives obj (give it a prefab)
 //   Build(build)                     scene-load semantics: Awake/OnEnable of what build() creates wait until it returns, then run in creation order
@@ -30,6 +31,7 @@ using System.Reflection;
 namespace UnityEngine {
 	public static class EngineHost {
 		public static string PersistentDataPath { get; set; }
+		public static SystemLanguage SystemLanguage;
 		public static Vector3 MousePosition;
 		public static bool MouseHeld, MouseUp;
 		public static readonly List<Touch> Touches = new List<Touch>();
@@ -64,6 +66,7 @@ namespace UnityEngine {
 			Time.deltaTime = 0;
 			Time.timeScale = 1;
 			Application.loadedLevelName = "";
+			SystemLanguage = SystemLanguage.English;
 			Random.rng = new System.Random();
 			GUI.skin = null;
 			GUI.enabled = true;

@@ -91,7 +91,7 @@ namespace UnityEngine {
 	public static class Application {
 		public static string loadedLevelName { get; internal set; } = "";
 		public static string persistentDataPath => EngineHost.PersistentDataPath;
-		public static SystemLanguage systemLanguage => SystemLanguage.English;
+		public static SystemLanguage systemLanguage => EngineHost.SystemLanguage;
 		// Performed at the end of the frame.
 		public static void LoadLevel(string name) => EngineHost.pendingLevel = name;
 		public static void OpenURL(string url) => EngineHost.OpenedUrls.Add(url);
