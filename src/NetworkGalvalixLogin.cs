@@ -35,7 +35,7 @@ public class NetworkGalvalixLogin : MonoBehaviour
 	string aiv = "REPLACE_WITH_32_CHARACTER_IV____";
 
 	public bool debug = true;
-	public string daUrl = "http://api.example/";
+	public string daUrl = "https://api.example/";
     
     void Awake()
     {
@@ -131,6 +131,7 @@ public class NetworkGalvalixLogin : MonoBehaviour
         var syncedown = FormMaker();
         WWW syncloadedown = new WWW(url3, syncedown);
         yield return syncloadedown;
+        if (!string.IsNullOrEmpty(syncloadedown.error)) yield break;
         var ajaxsync3 = JSON.Parse(syncloadedown.text);
         if (debug) Debug.LogWarning("PP Downloaded! " + (string)ajaxsync3);
 
@@ -228,6 +229,7 @@ public class NetworkGalvalixLogin : MonoBehaviour
     {
         changeUser_ok = false;
         nkagn.isLoading = true;
+        string oldUsername = currentUser.username;
         currentUser.username = newUsername;
 
         WWWForm form = FormMaker();
@@ -245,6 +247,7 @@ public class NetworkGalvalixLogin : MonoBehaviour
             }
             if (debug) Debug.Log(ajaxsync["status"]);
         }
+        if (!changeUser_ok) currentUser.username = oldUsername;
         nkagn.isLoading = false;
     }
 

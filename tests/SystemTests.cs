@@ -129,6 +129,8 @@ public class SystemTests : GameTest {
 		SystemaScript sys = BootSystem();
 		NetworkGalvalixLogin login = sys.loginScript;
 		SystemPlayerPrefs pp = sys.ppScript;
+		// The shipped server address is encrypted; the tests point the prefab at the loopback stand-in.
+		Assert.StartsWith("https://", new NetworkGalvalixLogin().daUrl);
 		Login(sys, "jo@mail.com", "pw", "fbname");
 		Assert.True(login.login_ok);
 		Assert.Equal("login", login.login_type);
