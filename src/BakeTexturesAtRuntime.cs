@@ -12,7 +12,7 @@ public class BakeTexturesAtRuntime : MonoBehaviour {
 		{
 			MB2_MeshBaker mb = target.GetComponent<MB2_MeshBaker>();
 			MB2_TextureBaker tb = target.GetComponent<MB2_TextureBaker>();
-			tb.textureBakeResults = new MB2_TextureBakeResults();
+			tb.textureBakeResults = ScriptableObject.CreateInstance<MB2_TextureBakeResults>();
 			tb.resultMaterial = new Material(Shader.Find("Diffuse"));
 			float startTime = Time.realtimeSinceStartup;
 			tb.CreateAtlases();

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 namespace DigitalOpus.MB.Core {
-	public class MB2_TextureBakeResults {
+	public class MB2_TextureBakeResults : ScriptableObject {
 		public List<Material> materials = new List<Material>();
 	}
 
@@ -14,8 +14,9 @@ namespace DigitalOpus.MB.Core {
 
 		public List<GameObject> GetObjectsToCombine() { return objsToMesh; }
 
-		// Puts the distinct materials of the objects to combine into the results.
+		// Puts the distinct materials of the objects to combine into the results (an error without results).
 		public void CreateAtlases() {
+			if (textureBakeResults == null) { Debug.LogError("MB2_TextureBaker: no texture bake results to fill on " + name); return; }
 			textureBakeResults.materials.Clear();
 			foreach (GameObject go in objsToMesh)
 				if (go != null && go.renderer != null)

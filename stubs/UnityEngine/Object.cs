@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Object, GameObject, Component, Transform, Behaviour, MonoBehaviour, attributes.
+// Stand-in for the Unity engine (UnityEngine): Object, GameObject, Component, Transform, Behaviour, MonoBehaviour, ScriptableObject, attributes.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -142,6 +142,21 @@ namespace UnityEngine {
 		internal bool awoken, started, on, queued;
 		public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCo(this, routine);
 		public Coroutine StartCoroutine(string methodName, object value) => EngineHost.StartCo(this, methodName, value);
+	}
+
+	// As Unity: one made with new instead of CreateInstance has no engine side (== null) and a warning says so.
+	public class ScriptableObject : Object {
+		[ThreadStatic] static bool creating;
+		public ScriptableObject() {
+			if (creating) return;
+			destroyed = true;
+			Debug.LogWarning(GetType().Name + " must be instantiated using the ScriptableObject.CreateInstance method instead of new " + GetType().Name + ".");
+		}
+		public static T CreateInstance<T>() where T : ScriptableObject {
+			creating = true;
+			try { return (T)Activator.CreateInstance(typeof(T)); }
+			finally { creating = false; }
+		}
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute {}
