@@ -225,9 +225,9 @@ public class GUIController {
                 if (labelsHash.ContainsKey(labelName))
                     labelName += i.ToString();
 
-                // If the suffixed name is also taken, Hashtable.Add throws and the remaining
-                // labels are not added.
-                labelsHash.Add(labelName, labels[i]);
+                // If the suffixed name is also taken, the label registered first keeps it.
+                if (!labelsHash.ContainsKey(labelName))
+                    labelsHash.Add(labelName, labels[i]);
             }
         }
     }

@@ -97,7 +97,9 @@ public class VolumeContro : MonoBehaviour {
                         }
                         else
                         {
-                            MasterAudio.FireCustomEvent(even[num]);
+                            // The sound fires once per press, in the frame the press begins.
+                            if (Input.GetMouseButtonDown(0) || (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began))
+                                MasterAudio.FireCustomEvent(even[num]);
 
                             mainCamera.backgroundColor = Color.Lerp(mainCamera.backgroundColor, Color.white, Time.deltaTime * 50);
                         }

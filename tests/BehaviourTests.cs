@@ -32,7 +32,8 @@ public class BehaviourTests : GameTest {
 			}
 			foreach (string p in "ButtonPanel/BackgroundTutorial GameOverPanel/Window/SocialPanel GameOverPanel/Window/BuyLivesPanel PopupPanelWIP PopupPanelOL SadnessPanel TutorialPanel/JerrySprites/Jerry0 TutorialPanel/JerrySprites/Jerry1 TutorialPanel/JerrySprites/Jerry2 TutorialPanel/JerrySprites/Jerry3 PausePanel/Window/Sprite/SoundButton/On PausePanel/Window/Sprite/SoundButton/Off PausePanel/Window/Sprite/MusicButton/On PausePanel/Window/Sprite/MusicButton/Off".Split(' '))
 				P(p);
-			foreach (string p in "EndPanel/Window/FinalScore EndPanel/Window/IQScore EndPanel/Window/LevelScore/EndScoreMultiplierLabel EndPanel/Window/LevelScore/LevelScoreLabel GameOverPanel/Window/FinalScore GameOverPanel/Window/IQScore InfoPanel/LevelNameLabel InfoPanel/ScoreTag/Sprite/ScoreLabel InfoPanel/ScoreTag/ScoreMultiplierLabel InfoPanel/LifeTag/LifeLabel".Split(' '))
+			// The WIP popup's FinalScore is at the game-over panel's index: its suffixed name is taken too.
+			foreach (string p in "PopupPanelWIP/FinalScore EndPanel/Window/FinalScore EndPanel/Window/IQScore EndPanel/Window/LevelScore/EndScoreMultiplierLabel EndPanel/Window/LevelScore/LevelScoreLabel GameOverPanel/Window/FinalScore GameOverPanel/Window/IQScore InfoPanel/LevelNameLabel InfoPanel/ScoreTag/Sprite/ScoreLabel InfoPanel/ScoreTag/ScoreMultiplierLabel InfoPanel/LifeTag/LifeLabel".Split(' '))
 				P(p, typeof(UILabel));
 			foreach (string p in "EndPanel/Window/Sprite/RestartLevelEnd PausePanel/Window/Sprite/RestartLevelPause PopupPanel/PopupWindow/CloseButton NextLevel PauseButton".Split(' '))
 				P(p, typeof(BoxCollider), typeof(UIButton));
@@ -218,8 +219,11 @@ public class BehaviourTests : GameTest {
 		Assert.Equal(3f, knob.transform.position.z, 4);
 		Assert.Equal(0.6f, MasterAudio.GroupVolumes["Lead1"], 4);
 
-		Hold(3, 0);
+		Hold(3, 0, 5);
 		Assert.Equal(new[] { "starsSoundGame" }, MasterAudio.Events);
+		EngineHost.Frame();
+		Hold(3, 0, 5);
+		Assert.Equal(new[] { "starsSoundGame", "starsSoundGame" }, MasterAudio.Events);
 
 		Hold(-3, 0, 30);
 		Assert.Equal("StartMenu", Application.loadedLevelName);

@@ -10,7 +10,8 @@
 //                                    (no calls, not found by Find/FindObjectsOfType/Raycast), copied by Object.Instantiate. Returns root.
 //   LoadLevel(name)                  performs a level load now (what a pending Application.LoadLevel does at the end of a frame)
 //   Frame(dt = 1/60f), Frames(n), RunUntil(cond, maxFrames) (true once cond holds, checked before each frame)
-//   MousePosition, MouseHeld, MouseUp (cleared after each Frame), Touches: the input that the frames read
+//   MousePosition, MouseHeld, MouseUp (cleared after each Frame), Touches: the input that the frames read (a press begins
+//                                    in the first frame MouseHeld is set after a frame without it)
 //   Drawn: what the last OnGUI pass drew: "Label:<text>", "Button:<text>", "Window:<title>", "Texture:<texture name>"
 //   ClickGui(text): in the next Frame's OnGUI pass the first GUI/GUILayout.Button with that text returns true once
 //                   (not while GUI.enabled is false); the click is dropped after that pass
@@ -43,6 +44,7 @@ namespace UnityEngine {
 		internal static double time, realFrames;
 		internal static readonly System.Diagnostics.Stopwatch clock = new System.Diagnostics.Stopwatch();
 		internal static string pendingLevel;
+		internal static bool heldBefore;
 		static string click;
 		static int defer;
 		static readonly List<MonoBehaviour> queue = new List<MonoBehaviour>();
@@ -58,7 +60,7 @@ namespace UnityEngine {
 			all.Clear(); resources.Clear(); queue.Clear(); doomed.Clear(); routines.Clear(); levels.Clear();
 			Touches.Clear(); Drawn.Clear(); Log.Clear(); OpenedUrls.Clear();
 			MousePosition = Vector3.zero;
-			MouseHeld = MouseUp = false;
+			MouseHeld = MouseUp = heldBefore = false;
 			click = pendingLevel = null;
 			prefabDepth = defer = frame = 0;
 			time = realFrames = 0;
@@ -142,6 +144,7 @@ namespace UnityEngine {
 			DestroyPending();
 			if (pendingLevel != null) { var l = pendingLevel; pendingLevel = null; LoadLevel(l); }
 			MouseUp = false;
+			heldBefore = MouseHeld;
 		}
 
 		public static void LoadLevel(string name) {

@@ -82,6 +82,8 @@ namespace UnityEngine {
 		public static Vector3 mousePosition => EngineHost.MousePosition;
 		public static bool GetMouseButton(int button) => button == 0 && EngineHost.MouseHeld;
 		public static bool GetMouseButtonUp(int button) => button == 0 && EngineHost.MouseUp;
+		// Held in this frame, not in the frame before.
+		public static bool GetMouseButtonDown(int button) => button == 0 && EngineHost.MouseHeld && !EngineHost.heldBefore;
 		public static int touchCount => EngineHost.Touches.Count;
 		public static Touch GetTouch(int index) => EngineHost.Touches[index];
 	}
