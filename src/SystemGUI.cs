@@ -169,7 +169,8 @@ public class SystemGUI : MonoBehaviour {
 
 	void ClosePopup() {
 		popup = false;
-		enabled = false;
+		// A scene load or busy overlay that the popup's callback started keeps the component on.
+		enabled = loadScene || loadAjax;
 		sysScript.GoogleAdsBannerHide();
 	}
 	#endregion

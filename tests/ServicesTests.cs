@@ -12,7 +12,10 @@ public class ServicesTests : GameTest {
 			GameObject.Find("zSystem").GetComponent<SystemGUI>().GuiEnabling();
 			if (GUI.Button(new Rect(), "Go")) hit = true;
 		}
-		void PopupCallback(string name) { callback = name; }
+		void PopupCallback(string name) {
+			callback = name;
+			if (name == "load") GameObject.Find("zSystem").GetComponent<SystemGUI>().LoadScene("001");
+		}
 	}
 
 	static string Said(Action a) { EngineHost.Log.Clear(); a(); return string.Join("|", EngineHost.Log); }
@@ -150,6 +153,12 @@ public class ServicesTests : GameTest {
 		EngineHost.Frame();
 		Assert.Contains("Texture:bgLoadScene", EngineHost.Drawn);
 		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "001", 20));
+		// A confirm whose callback starts a scene load: the loading art shows after the popup closes.
+		probe = new GameObject("Probe").AddComponent<Probe>();
+		sys.sysGui.OpenPopup(new GUIContent("Go on?"), null, new GUIContent("Yes"), probe.gameObject, "load", new GUIContent("No"));
+		Press("Yes");
+		EngineHost.Frame();
+		Assert.Contains("Texture:bgLoadScene", EngineHost.Drawn);
 		NoErrors();
 	}
 
