@@ -483,6 +483,7 @@ public class SystemaScript : MonoBehaviour {
 		WWW www = new WWW(url);
         yield return www;
 		avato 	= www.texture;
+		www.Dispose();
 	}
 	
 	//My array foto
@@ -499,6 +500,7 @@ public class SystemaScript : MonoBehaviour {
             yield return www;
  			if(www.texture != null)
 			testAvatars[i] = www.texture;
+			www.Dispose();
         }
 	}
  

@@ -5,7 +5,7 @@ using System.Net;
 using System.Text;
 
 namespace UnityEngine {
-	public class WWW {
+	public class WWW : IDisposable {
 		public readonly string url;
 		public readonly byte[] bytes = new byte[0];
 		// null on success; else the status line ("404 Not Found") or the failure's message.
@@ -36,6 +36,8 @@ namespace UnityEngine {
 		static byte[] Read(WebResponse r) {
 			using (r) using (var m = new MemoryStream()) { r.GetResponseStream().CopyTo(m); return m.ToArray(); }
 		}
+		// The response was read and closed in the constructor; nothing else is held open.
+		public void Dispose() {}
 		public string text => Encoding.UTF8.GetString(bytes);
 		// A blank Texture2D (PNG: its size) when the bytes are a PNG or JPEG, else null.
 		public Texture2D texture {
