@@ -8,7 +8,7 @@ using System.IO;
 
 public class NetworkGalvalixLogin : MonoBehaviour
 {
-	private NetworkGalvalixBased nkagn;
+	private NetworkGalvalixBased network;
     SystemPlayerPrefs ppScript;
 	LanguageController langScript;
 	[HideInInspector] public int game;
@@ -39,7 +39,7 @@ public class NetworkGalvalixLogin : MonoBehaviour
     
     void Awake()
     {
-        nkagn = GetComponent<NetworkGalvalixBased>();
+        network = GetComponent<NetworkGalvalixBased>();
 		langScript = GetComponent<LanguageController>();
         ppScript = GetComponent<SystemPlayerPrefs>();
 
@@ -68,15 +68,15 @@ public class NetworkGalvalixLogin : MonoBehaviour
 
 	public IEnumerator Login()
     {
-		yield return StartCoroutine(nkagn.CheckConnection());
+		yield return StartCoroutine(network.CheckConnection());
 		
-		if(!nkagn.isConnected)
+		if(!network.isConnected)
 		{
-			nkagn.isLoading = false;
+			network.isLoading = false;
 			yield break;
 		}
 
-		nkagn.isLoading = true;
+		network.isLoading = true;
         login_error = -1;
 		var url = daUrl + "web/newlogin";
 		var sync = FormMaker();			
@@ -119,9 +119,9 @@ public class NetworkGalvalixLogin : MonoBehaviour
 		}
 		else
         {
-			nkagn.isConnected = false;
+			network.isConnected = false;
 		}
-		nkagn.isLoading = false;
+		network.isLoading = false;
 	}
 
     public IEnumerator DownloadPlayerPrefs()
@@ -228,7 +228,7 @@ public class NetworkGalvalixLogin : MonoBehaviour
 	public IEnumerator AjaxChangeUsername(string newUsername)
     {
         changeUser_ok = false;
-        nkagn.isLoading = true;
+        network.isLoading = true;
         string oldUsername = currentUser.username;
         currentUser.username = newUsername;
 
@@ -248,12 +248,12 @@ public class NetworkGalvalixLogin : MonoBehaviour
             if (debug) Debug.Log(ajaxsync["status"]);
         }
         if (!changeUser_ok) currentUser.username = oldUsername;
-        nkagn.isLoading = false;
+        network.isLoading = false;
     }
 
 	public IEnumerator AjaxChangeAvatar(string newAvatar)
 	{
-		nkagn.isLoading = true;
+		network.isLoading = true;
 		currentUser.avatar = newAvatar;
 		
 		WWWForm form = FormMaker();
@@ -274,13 +274,13 @@ public class NetworkGalvalixLogin : MonoBehaviour
 			if (debug) Debug.Log(ajaxsync["status"]);
 		}
 		Debug.Log("CHECKARE QUESTO!");
-		nkagn.isLoading = false;
+		network.isLoading = false;
 	}
     
 	public IEnumerator RemindPassword(string email)
     {
 		retrievePwd_ok = false;
-        nkagn.isLoading = true;
+        network.isLoading = true;
 
         WWWForm form = new WWWForm();
         form.AddField("email", email);
@@ -298,7 +298,7 @@ public class NetworkGalvalixLogin : MonoBehaviour
             }
             if (debug) Debug.Log(ajaxsync["status"]);
         }
-        nkagn.isLoading = false;
+        network.isLoading = false;
     }
 
     public WWWForm FormMaker()

@@ -65,7 +65,7 @@ public class SystemGUI : MonoBehaviour {
 	private string popupCallbackName;
 	private GameObject popupCallbackTarget;
 	
-	private NetworkGalvalixBased nkagn;
+	private NetworkGalvalixBased network;
 	private SystemaScript sysScript;
 	
 	private int rndLoadImg;
@@ -84,7 +84,7 @@ public class SystemGUI : MonoBehaviour {
 	
 	#region GUI Initialization
 	void Start() {
-		nkagn = gameObject.GetComponentInChildren<NetworkGalvalixBased>();
+		network = gameObject.GetComponentInChildren<NetworkGalvalixBased>();
 		sysScript = gameObject.GetComponent<SystemaScript>();
 		// Picked once at start, so every scene load in this session shows the same background; an
 		// empty bgLoadScene array makes the later draw throw.
@@ -282,13 +282,13 @@ public class SystemGUI : MonoBehaviour {
 	/// overlay, then disables the caller's controls while any overlay is up.
 	/// </summary>
 	public void GuiEnabling() {
-		if (nkagn.isLoading && !loadAjax) {
+		if (network.isLoading && !loadAjax) {
 			if (!sysScript.ppScript.GetBool("noads", false)) {
 				sysScript.GoogleAdsBannerShow(TextAnchor.LowerCenter, GADBannerSize.BANNER);
 			}
 			LoadAjax(true);
 		}
-		else if (!nkagn.isLoading && loadAjax) {
+		else if (!network.isLoading && loadAjax) {
 			sysScript.GoogleAdsBannerHide();
 			LoadAjax(false);
 		}

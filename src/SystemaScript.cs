@@ -25,7 +25,7 @@ public class SystemaScript : MonoBehaviour {
 	
 	
 	[HideInInspector]
-	public NetworkGalvalixBased 	nkagn			= null;
+	public NetworkGalvalixBased 	network			= null;
 	[HideInInspector]
 	public NetworkGalvalixLogin		loginScript		= null;
 	[HideInInspector]
@@ -144,7 +144,7 @@ public class SystemaScript : MonoBehaviour {
 		videoAdsSettings	= GetComponentInChildren<UnityAds>();
 		videoAds         	= GetComponentInChildren<UnityAdsTest>();
 		googleAds			= GetComponentInChildren<BannerBehave>();
-	    // Unlike the two ad components below, inapp, social, nkagn, loginScript and ppScript are
+	    // Unlike the two ad components below, inapp, social, network, loginScript and ppScript are
 	    // used without a null check, so a child missing any of them makes Awake throw.
 	    inapp				= GetComponentInChildren<UM_BillingExample>();
 		/*
@@ -153,7 +153,7 @@ public class SystemaScript : MonoBehaviour {
 		  */
 		inapp.StartIAP(gameObject); 
 		social              = GetComponentInChildren<SocialBehave>();
-		nkagn				= GetComponentInChildren<NetworkGalvalixBased>();
+		network				= GetComponentInChildren<NetworkGalvalixBased>();
 		loginScript			= GetComponentInChildren<NetworkGalvalixLogin>();
 		ppScript			= GetComponentInChildren<SystemPlayerPrefs>();
 		langScript			= GetComponentInChildren<LanguageController>();
@@ -164,7 +164,7 @@ public class SystemaScript : MonoBehaviour {
 		// check below runs.
 		HashMaker();
 		
-		nkagn.game				= settings.idGameGALVALIX;
+		network.game				= settings.idGameGALVALIX;
 		loginScript.game		= settings.idGameGALVALIX;
 		ppScript.game			= settings.idGameGALVALIX;
 		
@@ -305,7 +305,7 @@ public class SystemaScript : MonoBehaviour {
 	 */
 	public void FacebookLogin(GameObject caller)
 	{
-		nkagn.isLoading = true;
+		network.isLoading = true;
 		social.FacebookLogin(caller);
 		
 		

@@ -29,7 +29,7 @@ public class ServicesTests : GameTest {
 		SystemaScript sys = BootSystem();
 		GameObject go = sys.gameObject;
 		sys.FacebookLogin(go);
-		Assert.True(EngineHost.RunUntil(() => !sys.nkagn.isLoading, 30));
+		Assert.True(EngineHost.RunUntil(() => !sys.network.isLoading, 30));
 		Assert.True(server.Accounts.ContainsKey("ann@fb.test"));
 		Assert.Equal("ann@fb.test", sys.ppScript.GetString("player_email"));
 		Assert.Equal("True", Said(() => sys.FacebookShare(go, "Play it", "n", "c", "d", "p")));
@@ -129,12 +129,12 @@ public class ServicesTests : GameTest {
 		SystemaScript sys = BootSystem();
 		Probe probe = new GameObject("Probe").AddComponent<Probe>();
 		EngineHost.Frame();
-		sys.nkagn.isLoading = true;
+		sys.network.isLoading = true;
 		EngineHost.Frame();
 		Press("Go");
 		Assert.False(probe.hit);
 		Assert.Contains("Texture:loading", EngineHost.Drawn);
-		sys.nkagn.isLoading = false;
+		sys.network.isLoading = false;
 		EngineHost.Frame();
 		Press("Go");
 		Assert.True(probe.hit);

@@ -16,13 +16,13 @@ public class SystemTests : GameTest {
 
 	static bool Run(MonoBehaviour by, IEnumerator routine, SystemaScript sys) {
 		by.StartCoroutine(routine);
-		return EngineHost.RunUntil(() => !sys.nkagn.isLoading, 300);
+		return EngineHost.RunUntil(() => !sys.network.isLoading, 300);
 	}
 
 	static void Login(SystemaScript sys, string email, string password, string name) {
-		sys.nkagn.isLoading = true;
+		sys.network.isLoading = true;
 		sys.FacebookLoginSuccess(new[] { email, name, password, "facebook", "0" });
-		Assert.True(EngineHost.RunUntil(() => !sys.nkagn.isLoading, 300));
+		Assert.True(EngineHost.RunUntil(() => !sys.network.isLoading, 300));
 	}
 
 	[Fact]
@@ -168,10 +168,10 @@ public class SystemTests : GameTest {
 		Assert.Equal(2, sys.loginScript.login_error);
 		Assert.False(sys.loginScript.login_ok);
 		Assert.Equal("new@mail.com", sys.ppScript.GetString("player_email"));
-		Assert.True(sys.nkagn.isConnected);
+		Assert.True(sys.network.isConnected);
 		server.Stop();
 		Login(sys, "jo@mail.com", "pw", "Jo");
-		Assert.False(sys.nkagn.isConnected);
+		Assert.False(sys.network.isConnected);
 		Assert.False(sys.loginScript.login_ok);
 	}
 
