@@ -69,7 +69,7 @@ public class SystemaScript : MonoBehaviour {
 	/// </summary>
 	public bool dontDestroy      		= true;
  
-	Texture2D			avato;
+	Texture2D			avatar;
 	Texture2D[]			testAvatars;
 	
 	public Hashtable            ppString;
@@ -368,9 +368,7 @@ public class SystemaScript : MonoBehaviour {
 	{
 		if(success)
 		{
-			List<UM_InAppProduct> productCodes = new List<UM_InAppProduct>(); 	
-			 
-			productCodes = inapp.ProductResult();
+			List<UM_InAppProduct> productCodes = inapp.ProductResult();
 			
 			// Appends without clearing, so a second successful callback adds every product again.
 			foreach(UM_InAppProduct product in productCodes)
@@ -409,7 +407,7 @@ public class SystemaScript : MonoBehaviour {
  		
 		StartCoroutine(loginScript.Login());
 		
-		// The downloaded texture replaces avato once the request finishes.
+		// The downloaded texture replaces avatar once the request finishes.
 		StartCoroutine( PhotoShow(loginScript.currentUser.avatar) );
  	}
 	
@@ -434,17 +432,16 @@ public class SystemaScript : MonoBehaviour {
 	public void FacebookFriendsListSuccess(List<FacebookUserInfo> fbFriends)
 	{
 		int i = 0;
-		// Sized to the friend count; despite its name, it holds square profile image URLs, not
-		// usernames.
-		string[] tempUsernames = new string[fbFriends.Count];
-		foreach (FacebookUserInfo good_Frend in fbFriends) 
+		// Sized to the friend count; holds the square profile image URLs.
+		string[] profileUrls = new string[fbFriends.Count];
+		foreach (FacebookUserInfo friend in fbFriends) 
 		{
-			Debug.Log(good_Frend.GetProfileUrl(FacebookProfileImageSize.square));
-            Debug.Log(good_Frend.username);
-			tempUsernames[i] = good_Frend.GetProfileUrl(FacebookProfileImageSize.square);
+			Debug.Log(friend.GetProfileUrl(FacebookProfileImageSize.square));
+            Debug.Log(friend.username);
+			profileUrls[i] = friend.GetProfileUrl(FacebookProfileImageSize.square);
 			i++;
 		}
-		StartCoroutine( PhotoShowArray(tempUsernames) );
+		StartCoroutine( PhotoShowArray(profileUrls) );
 	}	
 	
 	//Social CallBack AppScore
@@ -454,7 +451,7 @@ public class SystemaScript : MonoBehaviour {
  
 		foreach(KeyValuePair<string, FBScore> pair in fbAllScore) 
 		{
-				UnityEngine.Debug.Log(pair.Key+":"+pair.Value.UserName+":"+pair.Value.value);
+				Debug.Log(pair.Key+":"+pair.Value.UserName+":"+pair.Value.value);
 		}
  
 	}	
@@ -482,7 +479,7 @@ public class SystemaScript : MonoBehaviour {
 	IEnumerator PhotoShow (string url){
 		WWW www = new WWW(url);
         yield return www;
-		avato 	= www.texture;
+		avatar 	= www.texture;
 		www.Dispose();
 	}
 	
