@@ -14,7 +14,7 @@ public class GUIController {
 	private GameObject pauseRestartLevelButton;
 	private GameObject pauseButton;
 	
-	private GameObject challengeAFrinedButton;
+	private GameObject challengeAFriendButton;
 	private GameObject continueButton;
 	private GameObject yesButton;
 	private GameObject noButton;
@@ -288,16 +288,14 @@ public class GUIController {
 
 		levelName = infoPanel.Find("LevelNameLabel").gameObject;
 
-        levelName = infoPanel.Find("LevelNameLabel").gameObject;
+		scoreLabel = infoPanel.Find("ScoreTag/Sprite").GetComponentInChildren<UILabel>();
+		lifeLabel = infoPanel.Find("LifeTag").GetComponentInChildren<UILabel>();
+		gameMultiplierLabel = infoPanel.Find("ScoreTag/ScoreMultiplierLabel").GetComponentInChildren<UILabel>();
 
-		scoreLabel = infoPanel.Find("ScoreTag/Sprite").GetComponentInChildren<UILabel>() as UILabel;
-		lifeLabel = infoPanel.Find("LifeTag").GetComponentInChildren<UILabel>() as UILabel;
-		gameMultiplierLabel = infoPanel.Find("ScoreTag/ScoreMultiplierLabel").GetComponentInChildren<UILabel>() as UILabel;
-
-		finalScoreLabel = endPanel.Find("Window/FinalScore").GetComponentInChildren<UILabel>() as UILabel;
-        gameOverScoreLabel = gameOverPanel.Find("Window/FinalScore").GetComponentInChildren<UILabel>() as UILabel;
-		iQScoreLabel = endPanel.Find("Window/IQScore").GetComponentInChildren<UILabel>() as UILabel;
-        gameOverIQScoreLabel = gameOverPanel.Find("Window/IQScore").GetComponentInChildren<UILabel>() as UILabel;
+		finalScoreLabel = endPanel.Find("Window/FinalScore").GetComponentInChildren<UILabel>();
+        gameOverScoreLabel = gameOverPanel.Find("Window/FinalScore").GetComponentInChildren<UILabel>();
+		iQScoreLabel = endPanel.Find("Window/IQScore").GetComponentInChildren<UILabel>();
+        gameOverIQScoreLabel = gameOverPanel.Find("Window/IQScore").GetComponentInChildren<UILabel>();
 		endPanelmultiplierLabel = endPanel.Find("Window/LevelScore/EndScoreMultiplierLabel").GetComponent<UILabel>();
 		endLevelScoreLabel = endPanel.Find("Window/LevelScore/LevelScoreLabel").GetComponent<UILabel>();
 		
@@ -359,13 +357,13 @@ public class GUIController {
 	}
 
     /// <summary>
-    /// Type 0 switches the music icon pair and any other value the sound pair. Exactly one child of
-    /// the pair ends up active.
+    /// AudioType.MUSIC switches the music icon pair and any other value the sound pair. Exactly
+    /// one child of the pair ends up active.
     /// </summary>
     public void ChangeAudioIcon(int type, bool value) {
         Transform[] audioObject = soundButton;
         bool mute = value;
-        if (type == 0)
+        if (type == AudioType.MUSIC)
             audioObject = musicButton;
         // Child 1 is set to !value, then the flag flips, so child 0 is set to value. For example,
         // value true shows child 0 and hides child 1.
