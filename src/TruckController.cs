@@ -36,7 +36,7 @@ public class TruckController : MonoBehaviour
 		animator = GetComponent<Animator>();
 		meshes = GetComponentsInChildren<Renderer>();
 		shadow = GetComponent<SwiftShadow>();
-		truckParticlesParent = base.transform.Find("Particles");
+		truckParticlesParent = transform.Find("Particles");
 		truckParticles = truckParticlesParent.GetComponentsInChildren<ParticleSystem>();
 		defaultSpeed = 2f;
 	}
@@ -51,14 +51,14 @@ public class TruckController : MonoBehaviour
 				// Oil doubles speed: 4 units per second.
 				currentSpeed *= 2f;
 			}
-			base.transform.position = Vector3.MoveTowards(base.transform.position, newPosition, Time.deltaTime * currentSpeed);
+			transform.position = Vector3.MoveTowards(transform.position, newPosition, Time.deltaTime * currentSpeed);
 			// Inside 0.5 units the stop trigger is set every frame until arrival.
-			if (Vector3.Distance(base.transform.position, newPosition) < 0.5f)
+			if (Vector3.Distance(transform.position, newPosition) < 0.5f)
 			{
 				animator.SetTrigger("stop");
 			}
 			// MoveTowards lands exactly on the target, so equality ends movement.
-			if (base.transform.position == newPosition)
+			if (transform.position == newPosition)
 			{
 				moving = false;
 			}
@@ -78,7 +78,7 @@ public class TruckController : MonoBehaviour
 		// Restoring the particle parent's world position keeps the burst where the truck was after
 		// the truck is moved away.
 		Vector3 position = truckParticlesParent.position;
-		base.transform.position = new Vector3(1000f, 1000f, 1000f);
+		transform.position = new Vector3(1000f, 1000f, 1000f);
 		truckParticlesParent.position = position;
 		MasterAudio.FireCustomEvent("truckDisappearGame");
 		for (int i = 0; i < truckParticles.Length; i++)
@@ -86,7 +86,7 @@ public class TruckController : MonoBehaviour
 			truckParticles[i].Play();
 		}
 		// Pitch rises 0.2 per combo step: index 0 gives 1.0, index 3 gives 1.6.
-		MasterAudio.ChangeVariationPitch("truckDisappearGame", true, "truckDisappearGame", (float)indexPitchExplosion * 0.2f + 1f);
+		MasterAudio.ChangeVariationPitch("truckDisappearGame", true, "truckDisappearGame", indexPitchExplosion * 0.2f + 1f);
 	}
 
 	public void GarageReached()
@@ -100,12 +100,12 @@ public class TruckController : MonoBehaviour
 		{
 			MasterAudio.FireCustomEvent("truckInGarageNegative");
 		}
-		base.transform.position = new Vector3(1000f, 1000f, 1000f);
+		transform.position = new Vector3(1000f, 1000f, 1000f);
 	}
 
 	public void Show()
 	{
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 		for (int i = 0; i < truckParticles.Length; i++)
 		{
 			truckParticles[i].Play();
@@ -114,7 +114,7 @@ public class TruckController : MonoBehaviour
 
 	public void Hide()
 	{
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 
 	private void OnAnimatorMove()
