@@ -5,10 +5,10 @@ public class VolumeContro : MonoBehaviour {
     public bool back;
     public int num;
     public float cachedVol = 1f;
-    private MusicContro cam;
+    private MusicContro musicData;
     private Camera mainCamera;
     
-    private string[] even;
+    private string[] soundEvents;
     private Color[] color;
     private bool once;
     private SystemaScript systemaScript;
@@ -18,22 +18,22 @@ public class VolumeContro : MonoBehaviour {
         // The name must contain a '0' followed by a digit string, e.g. "Slider02" splits to
         // ["Slider", "2"], giving num 1; a name without '0' throws here.
         string[] splitName = gameObject.name.Split('0');
-        num = int.Parse(splitName[1].ToString());
-        // Convert the 1-based name suffix to a 0-based index into even and color, so only suffixes
-        // 1 to 4 are valid.
+        num = int.Parse(splitName[1]);
+        // Convert the 1-based name suffix to a 0-based index into soundEvents and color, so only
+        // suffixes 1 to 4 are valid.
         num--;
-        cam = GameObject.Find("Main Camera").GetComponent<MusicContro>();
+        musicData = GameObject.Find("Main Camera").GetComponent<MusicContro>();
  
         mainCamera = GameObject.Find("Main Camera").camera;
         systemaScript = GameObject.Find("zSystem").GetComponent<SystemaScript>();
 
         //SOUNDS
-        even = new string[4];
-        even[0] = "semaphoreSoundGame";
-        even[1] = "oldLadySoundGame";
-        even[2] = "achievementSound";
-        even[3] = "starsSoundGame";
-        // Index n of color pairs with index n of even and with track n in EnterTheLead.
+        soundEvents = new string[4];
+        soundEvents[0] = "semaphoreSoundGame";
+        soundEvents[1] = "oldLadySoundGame";
+        soundEvents[2] = "achievementSound";
+        soundEvents[3] = "starsSoundGame";
+        // Index n of color pairs with index n of soundEvents and with track n in EnterTheLead.
         color = new Color[4];
         color[0] = Color.red;
         color[1] = Color.yellow;
@@ -68,10 +68,10 @@ public class VolumeContro : MonoBehaviour {
                 mousePosition = Input.mousePosition;
             Vector3 mainScreenPosition = new Vector3(mousePosition.x, mousePosition.y, 100);
                 RaycastHit hit;
-                Ray main = mainCamera.ScreenPointToRay(mainScreenPosition);
+                Ray ray = mainCamera.ScreenPointToRay(mainScreenPosition);
                 // Layer 4 holds the touchable controls; only a hit on this object's own name
                 // reacts.
-                if (Physics.Raycast(main, out hit, Mathf.Infinity, 1 << 4))
+                if (Physics.Raycast(ray, out hit, Mathf.Infinity, 1 << 4))
                 {
                     if (hit.transform.name == gameObject.name)
                     {
@@ -86,7 +86,7 @@ public class VolumeContro : MonoBehaviour {
                         {
                             // Layer 8 is the slider track; the knob follows its hit point along z
                             // only.
-                            if (Physics.Raycast(main, out hit, Mathf.Infinity, 1 << 8))
+                            if (Physics.Raycast(ray, out hit, Mathf.Infinity, 1 << 8))
                             {
                                 transform.position = new Vector3(transform.position.x, transform.position.y, hit.point.z);
 
@@ -99,7 +99,7 @@ public class VolumeContro : MonoBehaviour {
                         {
                             // The sound fires once per press, in the frame the press begins.
                             if (Input.GetMouseButtonDown(0) || (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began))
-                                MasterAudio.FireCustomEvent(even[num]);
+                                MasterAudio.FireCustomEvent(soundEvents[num]);
 
                             mainCamera.backgroundColor = Color.Lerp(mainCamera.backgroundColor, Color.white, Time.deltaTime * 50);
                         }
@@ -121,7 +121,7 @@ public class VolumeContro : MonoBehaviour {
         {
             cachedVol = masterVol;
 
-            cam.EnterTheLead(num, masterVol);
+            musicData.EnterTheLead(num, masterVol);
         }
 
     }

@@ -4,10 +4,10 @@ public class zTruckoTruckController : MonoBehaviour {
     Audio audioScript;
     void Start() {
 		// Needs an active "Main Camera" with MusicContro, or StartMusic throws.
-		MusicContro temp = GameObject.Find("Main Camera").GetComponent<MusicContro>();
+		MusicContro musicData = GameObject.Find("Main Camera").GetComponent<MusicContro>();
 		audioScript = new Audio();
-		temp.StartMusic();
-		audioScript.ChangeAudio((int)(Audio.Name.Truck), true);
-		audioScript.ChangeAudio((int)(Audio.Name.AirPump), true);
+		musicData.StartMusic();
+		audioScript.ChangeAudio((int)Audio.Name.Truck, true);
+		audioScript.ChangeAudio((int)Audio.Name.AirPump, true);
     }
 } 
