@@ -97,8 +97,7 @@ public class SocialBehave : MonoBehaviour {
 	
 	public void FacebookShare(GameObject caller, string flink, string flinkname, string flinkcaption, string flinkdescription, string fpicture) {
 		callBackObj = caller;
-		string msg = flink;
-		SA_Singleton<SPFacebook>.instance.PostWithAuthCheck(string.Empty, msg, flinkname, flinkcaption, flinkdescription, fpicture);
+		SA_Singleton<SPFacebook>.instance.PostWithAuthCheck(string.Empty, flink, flinkname, flinkcaption, flinkdescription, fpicture);
 	}
 	
 	public void FacebookInvite(GameObject caller, string msg) {
