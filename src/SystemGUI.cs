@@ -230,8 +230,8 @@ public class SystemGUI : MonoBehaviour {
 		float marginPerc = pxW*10;
 		float buttonH = pxH*10;
 		
-		Rect p1;
-		Rect p2;
+		Rect cancelRect;
+		Rect confirmRect;
 		
 		GUIStyle lbStyle = skin.label;
 		if (popupSettings.customLabelStyle) lbStyle = skin.customStyles[popupSettings.customLabelIndex];
@@ -244,12 +244,12 @@ public class SystemGUI : MonoBehaviour {
 		// the left and cancel on the right, split by one margin.
 		if (popupCallbackTarget == null || (popupCallbackTarget != null && popupConfirm == popupCancel)) {
 			buttonW = pxW*50;
-			p1 = new Rect(popupWPerc*0.5f-buttonW*0.5f, popupHPerc-buttonH-marginPerc, buttonW, buttonH);
-			p2 = p1;
+			cancelRect = new Rect(popupWPerc*0.5f-buttonW*0.5f, popupHPerc-buttonH-marginPerc, buttonW, buttonH);
+			confirmRect = cancelRect;
 		} else {
 			buttonW = pxW*35;
-			p1 = new Rect(popupWPerc*0.5f+marginPerc*0.5f, popupHPerc-buttonH-marginPerc, buttonW, buttonH);
-			p2 = new Rect(popupWPerc*0.5f-buttonW-marginPerc*0.5f, popupHPerc-buttonH-marginPerc, buttonW, buttonH);
+			cancelRect = new Rect(popupWPerc*0.5f+marginPerc*0.5f, popupHPerc-buttonH-marginPerc, buttonW, buttonH);
+			confirmRect = new Rect(popupWPerc*0.5f-buttonW-marginPerc*0.5f, popupHPerc-buttonH-marginPerc, buttonW, buttonH);
 		}
 		
 		float labelW = popupWPerc-2*marginPerc;
@@ -259,7 +259,7 @@ public class SystemGUI : MonoBehaviour {
 		
 		GUI.Label(new Rect(popupWPerc*0.5f-labelW*0.5f, marginPerc, labelW, labelH), popupMsg, lbStyle);
 		if (popupCallbackTarget != null) {
-			if (GUI.Button (p2, popupConfirm, btStyle)) {
+			if (GUI.Button (confirmRect, popupConfirm, btStyle)) {
 				if (popupSettings.audioEventOk != string.Empty) MasterAudio.FireCustomEvent(popupSettings.audioEventOk);
 				popupCallbackTarget.SendMessage("PopupCallback", popupCallbackName);
 				ClosePopup();
@@ -268,7 +268,7 @@ public class SystemGUI : MonoBehaviour {
 		// When confirm and cancel are the same content only the confirm button is drawn, so the
 		// callback always fires.
 		if (popupConfirm != popupCancel) {
-			if (GUI.Button (p1, popupCancel, btStyle)) {
+			if (GUI.Button (cancelRect, popupCancel, btStyle)) {
 				if (popupSettings.audioEventCancel != string.Empty) MasterAudio.FireCustomEvent(popupSettings.audioEventCancel);
 				ClosePopup();
 			}
