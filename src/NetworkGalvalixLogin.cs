@@ -127,18 +127,18 @@ public class NetworkGalvalixLogin : MonoBehaviour
     public IEnumerator DownloadPlayerPrefs()
     {
         //Download
-        var url3 = daUrl + "web/syncdownload";
+        var url = daUrl + "web/syncdownload";
         var syncedown = FormMaker();
-        WWW syncloadedown = new WWW(url3, syncedown);
+        WWW syncloadedown = new WWW(url, syncedown);
         yield return syncloadedown;
         if (!string.IsNullOrEmpty(syncloadedown.error)) yield break;
-        var ajaxsync3 = JSON.Parse(syncloadedown.text);
-        if (debug) Debug.LogWarning("PP Downloaded! " + (string)ajaxsync3);
+        var ajaxsync = JSON.Parse(syncloadedown.text);
+        if (debug) Debug.LogWarning("PP Downloaded! " + (string)ajaxsync);
 
-        for(int i = 0; i < ajaxsync3["playerprefs"].Count; i++)
+        for(int i = 0; i < ajaxsync["playerprefs"].Count; i++)
         {
-			string key = ajaxsync3["playerprefs"][i]["key"].ToString().Trim(new char[] {'"'});
-			string val = ajaxsync3["playerprefs"][i]["value"].ToString().Trim(new char[] {'"'});
+			string key = ajaxsync["playerprefs"][i]["key"].ToString().Trim(new char[] {'"'});
+			string val = ajaxsync["playerprefs"][i]["value"].ToString().Trim(new char[] {'"'});
 
             if (ppScript.ppBools.ContainsKey(key))
             {
@@ -162,10 +162,10 @@ public class NetworkGalvalixLogin : MonoBehaviour
 			}
         }
 
-		for(int i = 0; i < ajaxsync3["achievements"].Count; i++)
+		for(int i = 0; i < ajaxsync["achievements"].Count; i++)
 		{
-			string key = ajaxsync3["achievements"][i]["key"].ToString().Trim(new char[] {'"'});
-			string val = ajaxsync3["achievements"][i]["value"].ToString().Trim(new char[] {'"'});
+			string key = ajaxsync["achievements"][i]["key"].ToString().Trim(new char[] {'"'});
+			string val = ajaxsync["achievements"][i]["value"].ToString().Trim(new char[] {'"'});
 			
 			if(ppScript.ppAchievements.ContainsKey(key))
             {
@@ -176,7 +176,7 @@ public class NetworkGalvalixLogin : MonoBehaviour
 
     public IEnumerator UploadPlayerPrefs()
     {
-        var url2 = daUrl + "web/newsync";
+        var url = daUrl + "web/newsync";
         var synced = FormMaker();
 
         foreach (System.Collections.DictionaryEntry pp in ppScript.ppStrings)
@@ -209,13 +209,13 @@ public class NetworkGalvalixLogin : MonoBehaviour
 			synced.AddField("playerprefs_" + EncryptString(pp.Key.ToString()), EncryptString(pp.Key + "_" + currentUser.udid + "_" + ppScript.GetInt(pp.Key.ToString(), false)));
 		}
 
-        WWW syncloaded = new WWW (url2, synced);
+        WWW syncloaded = new WWW (url, synced);
         yield return syncloaded;
 
         if (debug)
         {
-            var ajaxsync2 = JSON.Parse(syncloaded.text);
-            Debug.LogWarning("PP uploadaed! " + (string)ajaxsync2);
+            var ajaxsync = JSON.Parse(syncloaded.text);
+            Debug.LogWarning("PP uploadaed! " + (string)ajaxsync);
         }
     }
 
@@ -258,8 +258,8 @@ public class NetworkGalvalixLogin : MonoBehaviour
 		
 		WWWForm form = FormMaker();
 		form.AddField("avatar",newAvatar);
-		var url3 = daUrl + "web/changeavatar";
-		WWW download = new WWW (url3, form);
+		var url = daUrl + "web/changeavatar";
+		WWW download = new WWW (url, form);
 		yield return download;
 
 		if (download != null && string.IsNullOrEmpty(download.error))
