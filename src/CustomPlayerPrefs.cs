@@ -41,7 +41,7 @@ public class CustomPlayerPrefs : MonoBehaviour {
 
 	public Hashtable prefInts() {
 		Hashtable ppInts = new Hashtable();
-		ppInts.Add("game_mode", 0);
+		ppInts.Add("game_mode", (int)GameModeType.single);
 		foreach(int mode in System.Enum.GetValues(typeof(GameModeType))) {
 			ppInts.Add("lifecount_" + mode, 3);
 			ppInts.Add("current_level_" + mode, 1);

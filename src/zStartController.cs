@@ -301,21 +301,21 @@ public class zStartController : MonoBehaviour {
 					// Difficulty 1, 2 or 3 is saved along with game mode 0 before the truck
 					// animation loads the game scene.
 					systemaScript.ppScript.SetInt("difficulty_0",1,false,false);
-					systemaScript.ppScript.SetInt("game_mode",0,false,false);
+					systemaScript.ppScript.SetInt("game_mode",(int)GameModeType.single,false,false);
 					StartCoroutine("WaitForTruckAnimation","Game");
 				}
 			}
 			else if(inputControllerScript.clickedButton.name=="NormalButton") {
 				if(!buttonAlreadyClicked) {
 					systemaScript.ppScript.SetInt("difficulty_0",2,false,false);
-					systemaScript.ppScript.SetInt("game_mode",0,false,false);
+					systemaScript.ppScript.SetInt("game_mode",(int)GameModeType.single,false,false);
 					StartCoroutine("WaitForTruckAnimation","Game");
 				}
 			}
 			else if(inputControllerScript.clickedButton.name=="HardButton") {
 				if(!buttonAlreadyClicked) {
 					systemaScript.ppScript.SetInt("difficulty_0",3,false,false);
-					systemaScript.ppScript.SetInt("game_mode",0,false,false);
+					systemaScript.ppScript.SetInt("game_mode",(int)GameModeType.single,false,false);
 					StartCoroutine("WaitForTruckAnimation","Game");
 				}
 			}
